@@ -5,11 +5,8 @@ using System.Net;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Media.Animation;
 using System.Xml;
 using System.IO;
 
@@ -164,8 +161,21 @@ namespace BingMapBrowser
 
             }
         }
+        /// <summary>
+        /// The near-records grid shows each record's entity display name and tooltip value, and
+        /// follows the view model's NearRecords.
+        /// </summary>
         private void LoadNearRecordsPanel()
         {
+            nearRecordsGrid.AutoGenerateColumns = false;
+            nearRecordsGrid.IsReadOnly = true;
+            foreach (string path in new string[] { "EntityDisplayName", "ToolTip.Value" })
+            {
+                DataGridTextColumn column = new DataGridTextColumn();
+                column.Binding = new Binding(path);
+                nearRecordsGrid.Columns.Add(column);
+            }
+            nearRecordsGrid.SetBinding(DataGrid.ItemsSourceProperty, new Binding("NearRecords"));
         }
 
         /// <summary>

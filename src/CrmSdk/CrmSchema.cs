@@ -177,3 +177,142 @@ namespace BingMapBrowser.CrmSdk {
         }
     }
 }
+
+namespace BingMapBrowser.CrmSdk {
+    using System.Runtime.Serialization;
+
+
+    [System.Runtime.Serialization.DataContractAttribute(Name="QueryBase", Namespace="http://schemas.microsoft.com/xrm/2011/Contracts")]
+    [System.Runtime.Serialization.KnownTypeAttribute(typeof(FetchExpression))]
+    public class QueryBase : object, System.ComponentModel.INotifyPropertyChanged {
+
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+
+    /// <summary>
+    /// A query in FetchXML.
+    /// </summary>
+    [System.Runtime.Serialization.DataContractAttribute(Name="FetchExpression", Namespace="http://schemas.microsoft.com/xrm/2011/Contracts")]
+    public class FetchExpression : QueryBase {
+
+        private string QueryField;
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string Query {
+            get {
+                return this.QueryField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.QueryField, value) != true)) {
+                    this.QueryField = value;
+                    this.RaisePropertyChanged("Query");
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The records that a query returned, with the logical name of their entity.
+    /// </summary>
+    [System.Runtime.Serialization.DataContractAttribute(Name="EntityCollection", Namespace="http://schemas.microsoft.com/xrm/2011/Contracts")]
+    public class EntityCollection : object, System.ComponentModel.INotifyPropertyChanged {
+
+        private System.Collections.ObjectModel.ObservableCollection<Entity> EntitiesField;
+
+        private string EntityNameField;
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public System.Collections.ObjectModel.ObservableCollection<Entity> Entities {
+            get {
+                return this.EntitiesField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.EntitiesField, value) != true)) {
+                    this.EntitiesField = value;
+                    this.RaisePropertyChanged("Entities");
+                }
+            }
+        }
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public string EntityName {
+            get {
+                return this.EntityNameField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.EntityNameField, value) != true)) {
+                    this.EntityNameField = value;
+                    this.RaisePropertyChanged("EntityName");
+                }
+            }
+        }
+
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+
+    /// <summary>
+    /// The value of an attribute of a linked entity, returned under its alias.
+    /// </summary>
+    [System.Runtime.Serialization.DataContractAttribute(Name="AliasedValue", Namespace="http://schemas.microsoft.com/xrm/2011/Contracts")]
+    public class AliasedValue : object, System.ComponentModel.INotifyPropertyChanged {
+
+        private object ValueField;
+
+        [System.Runtime.Serialization.DataMemberAttribute()]
+        public object Value {
+            get {
+                return this.ValueField;
+            }
+            set {
+                if ((object.ReferenceEquals(this.ValueField, value) != true)) {
+                    this.ValueField = value;
+                    this.RaisePropertyChanged("Value");
+                }
+            }
+        }
+
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName) {
+            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
+            if ((propertyChanged != null)) {
+                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            }
+        }
+    }
+
+    [System.Runtime.Serialization.DataContractAttribute(Name="Relationship", Namespace="http://schemas.microsoft.com/xrm/2011/Contracts")]
+    public class Relationship : object {
+    }
+
+    [System.Runtime.Serialization.DataContractAttribute(Name="OrganizationResponse", Namespace="http://schemas.microsoft.com/xrm/2011/Contracts")]
+    public class OrganizationResponse : object {
+    }
+
+    [System.Runtime.Serialization.DataContractAttribute(Name="EntityState", Namespace="http://schemas.microsoft.com/xrm/2011/Contracts")]
+    public enum EntityState : int {
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Unchanged = 0,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Created = 1,
+
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Changed = 2,
+    }
+}
