@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Runs the program as a user does: App in the stand-in browser against the CRM server stand-in.</summary>
+static class Host
+{
+    public const string Config = "/WebResources/map.html?data=new_BingMapConfig.xml";
+    static readonly string Server = StartServer();
+
+    static string StartServer()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        CrmServer.Start("http://127.0.0.1:" + port + "/");
+        return "http://127.0.0.1:" + port + "/org";
+    }
+
+    /// <summary>Starts the page with the map key given, runs the commands, and returns what was printed.</summary>
+    public static string Run(string commands, string page = Config, string key = "test-key")
+    {
+        File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "BingMapKeys.xml"), "<BingMapKeys><Key>" + key + "</Key></BingMapKeys>");
+        var output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try { Browser.Run(new Uri(Server + page), new StringReader(commands)); }
+        finally { Console.SetOut(console); }
+        return output.ToString();
+    }
+
+    /// <summary>A configuration web resource of the test's own, served by the CRM stand-in: the sample with a change.</summary>
+    public static string Variant(string name, string pattern, string replacement)
+    {
+        string folder = Path.Combine(AppContext.BaseDirectory, "WebResources");
+        string sample = File.ReadAllText(Path.Combine(folder, "new_BingMapConfig.xml"));
+        File.WriteAllText(Path.Combine(folder, name), Regex.Replace(sample, pattern, replacement, RegexOptions.Singleline));
+        return "/WebResources/map.html?data=" + name;
+    }
+
+    public static object Call(Type type, string method, object target, params object[] args)
+    {
+        return type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance).Invoke(target, args);
+    }
+}
