@@ -24,16 +24,43 @@ static class Host
         return "http://127.0.0.1:" + port + "/org";
     }
 
-    /// <summary>Starts the page with the map key given, runs the commands, and returns what was printed.</summary>
+    /// <summary>
+    /// Starts the page with the map key given, runs the commands, and returns what was printed. In a
+    /// command, {text} stands for #N of the element whose line in the last show holds that text.
+    /// </summary>
     public static string Run(string commands, string page = Config, string key = "test-key")
     {
         File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "BingMapKeys.xml"), "<BingMapKeys><Key>" + key + "</Key></BingMapKeys>");
         var output = new StringWriter();
+        return Capture(output, () => Browser.Run(new Uri(Server + page), new Script(commands, output)));
+    }
+
+    public static string Capture(StringWriter output, Action action)
+    {
         TextWriter console = Console.Out;
         Console.SetOut(output);
-        try { Browser.Run(new Uri(Server + page), new StringReader(commands)); }
+        try { action(); }
         finally { Console.SetOut(console); }
         return output.ToString();
+    }
+
+    sealed class Script : TextReader
+    {
+        readonly StringReader commands;
+        readonly StringWriter output;
+
+        public Script(string commands, StringWriter output)
+        {
+            this.commands = new StringReader(commands);
+            this.output = output;
+        }
+
+        public override string ReadLine()
+        {
+            string shown = output.ToString();
+            shown = shown.Substring(Math.Max(0, shown.LastIndexOf("#0 MainPage")));
+            return Regex.Replace(commands.ReadLine() ?? "quit", @"\{(.+?)\}", m => Regex.Match(shown, @"(#\d+) [^\n]*" + Regex.Escape(m.Groups[1].Value)).Groups[1].Value);
+        }
     }
 
     /// <summary>A configuration web resource of the test's own, served by the CRM stand-in: the sample with a change.</summary>
