@@ -95,7 +95,7 @@ public class ActionTests
     public void A_right_click_on_the_grid_opens_the_selected_record_or_asks_for_a_row()
     {
         string output = Host.Run("rightclick nearRecordsGrid\nselect nearRecordsGrid 1\nrightclick nearRecordsGrid",
-            Host.Variant("test_contacts.xml", "<entity name=\"account\" displayname.*?(?=<entity name=\"contact\" displayname)", ""));
+            Host.ContactsOnly());
         Assert.StartsWith("[MessageBox] Please select the row first and then right click to open the record's form.\n", output);
         Assert.Contains("main.aspx?etn=contact&id=c1000000-0000-0000-0000-000000000002&pagetype=entityrecord", output);
     }

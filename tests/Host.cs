@@ -72,6 +72,12 @@ static class Host
         return "/WebResources/map.html?data=" + name;
     }
 
+    /// <summary>The sample configuration without its accounts.</summary>
+    public static string ContactsOnly()
+    {
+        return Variant("test_contacts.xml", "<entity name=\"account\" displayname.*?(?=<entity name=\"contact\" displayname)", "");
+    }
+
     public static object Call(Type type, string method, object target, params object[] args)
     {
         return type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance).Invoke(target, args);

@@ -17,7 +17,7 @@ public class StartTests
     [Fact]
     public void Start_downloads_the_configuration_named_by_data_else_the_default()
     {
-        string named = Host.Run("show", Host.Variant("test_contacts.xml", "<entity name=\"account\" displayname.*?(?=<entity name=\"contact\" displayname)", ""));
+        string named = Host.Run("show", Host.ContactsOnly());
         Assert.DoesNotContain("Text=Accounts", named);
         Assert.Contains("Text=Contacts", named);
         string byDefault = Host.Run("show", "/WebResources/map.html");
