@@ -73,7 +73,7 @@ namespace BingMapBrowser
 
         /// <summary>
         /// The body only runs when the download succeeded; on an error no entities, filters or map
-        /// defaults are loaded.
+        /// defaults are loaded, and the error is shown.
         /// </summary>
         private void client_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
@@ -113,6 +113,8 @@ namespace BingMapBrowser
                     MessageBox.Show("Error loading the entities. Make sure you are online. " + ex.Message);
                 }
             }
+            else
+                MessageBox.Show("Error occured while downloading the configuration web resource.\nError Message: " + e.Error.Message);
         }
 
         /// <summary>
@@ -212,9 +214,14 @@ namespace BingMapBrowser
 
         private void loadNearRecordsButton_Click(object sender, RoutedEventArgs e)
         {
-            // The text must be a number in the current culture's format; empty or other text makes
-            // double.Parse throw.
-            double distance = double.Parse(this.distance.Text);
+            // The text must be a number in the current culture's format; empty or other text asks
+            // for one.
+            double distance;
+            if (!double.TryParse(this.distance.Text, out distance))
+            {
+                MessageBox.Show("Please enter the near distance as a number.");
+                return;
+            }
             // The unit comes from the nearDistanceUnit setting in the configuration.
             vm.GetNearRecords(distance, isNearDistanceInMiles);
         }

@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Windows;
+using BingMapBrowser;
 using Xunit;
 
 public class ActionTests
@@ -30,10 +32,21 @@ public class ActionTests
     }
 
     [Fact]
+    public void Load_Records_clicked_again_before_the_replies_are_in_lists_each_record_once()
+    {
+        string output = Host.Run("show", started: () =>
+        {
+            Host.Call(typeof(MainPage), "LoadRecords_Click", Application.Current.RootVisual, null, null);
+            Host.Call(typeof(MainPage), "LoadRecords_Click", Application.Current.RootVisual, null, null);
+        });
+        Assert.Equal(6, Grid(output).Length);
+    }
+
+    [Fact]
     public void Load_Records_before_the_configuration_is_in_says_so()
     {
         string output = Host.Run("click LoadRecords", "/WebResources/map.html?data=missing.xml");
-        Assert.Equal("[MessageBox] Metadata of Entities is not set yet.", output.Trim());
+        Assert.Equal("[MessageBox] Error occured while downloading the configuration web resource.\nError Message: The remote server returned an error: (404) Not Found.\n[MessageBox] Metadata of Entities is not set yet.", output.Trim());
     }
 
     [Fact]
@@ -48,6 +61,7 @@ public class ActionTests
         string[] shows = Host.Run("click bingMap 400 300\ntype distance 1\nclick loadNearRecordsButton\nshow\ntype distance 0\nclick loadNearRecordsButton\nshow").Split("#0 MainPage");
         Assert.Equal(new[] { "Contoso Coffee", "Fabrikam" }, Grid(shows[1]));
         Assert.Equal(6, Grid(shows[2]).Length);
+        Assert.EndsWith("[MessageBox] Please enter the near distance as a number.\n", Host.Run("type distance\nclick loadNearRecordsButton"));
     }
 
     [Fact]
@@ -103,8 +117,8 @@ public class ActionTests
     [Fact]
     public void An_unhandled_exception_is_reported_to_the_page_and_the_program_goes_on()
     {
-        string output = Host.Run("type distance x\nclick loadNearRecordsButton\nclick bingMap 400 300\nshow");
-        Assert.StartsWith("[Eval] throw new Error(\"Unhandled Error in Silverlight Application The input string 'x' was not in a correct format.", output);
+        string output = Host.Run("click LoadRecords\nclick bingMap 400 300\nshow", Host.Variant("test_brace.xml", "mapping=\"logical\"><entity name=\"contact\"", "mapping=\"{logical}\"><entity name=\"contact\""));
+        Assert.Contains("\n[Eval] throw new Error(\"Unhandled Error in Silverlight Application Input string was not in a correct format.", output);
         Assert.Contains("latLongLabel Text=47.610, -122.333", output);
     }
 }

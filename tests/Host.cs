@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Windows;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -27,12 +28,13 @@ static class Host
     /// <summary>
     /// Starts the page with the map key given, runs the commands, and returns what was printed. In a
     /// command, {text} stands for #N of the element whose line in the last show holds that text.
+    /// Started, if given, runs on the UI thread once the start is done, and what it begins ends before the first command.
     /// </summary>
-    public static string Run(string commands, string page = Config, string key = "test-key")
+    public static string Run(string commands, string page = Config, string key = "test-key", Action started = null)
     {
         File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "BingMapKeys.xml"), "<BingMapKeys><Key>" + key + "</Key></BingMapKeys>");
         var output = new StringWriter();
-        return Capture(output, () => Browser.Run(new Uri(Server + page), new Script(commands, output)));
+        return Capture(output, () => Browser.Run(new Uri(Server + page), new Script(commands, output, started)));
     }
 
     public static string Capture(StringWriter output, Action action)
@@ -48,15 +50,23 @@ static class Host
     {
         readonly StringReader commands;
         readonly StringWriter output;
+        Action started;
 
-        public Script(string commands, StringWriter output)
+        public Script(string commands, StringWriter output, Action started)
         {
             this.commands = new StringReader(commands);
             this.output = output;
+            this.started = started;
         }
 
         public override string ReadLine()
         {
+            if (started != null)
+            {
+                Deployment.Current.Dispatcher.BeginInvoke(started);
+                Deployment.Current.Dispatcher.WaitIdle();
+                started = null;
+            }
             string shown = output.ToString();
             shown = shown.Substring(Math.Max(0, shown.LastIndexOf("#0 MainPage")));
             return Regex.Replace(commands.ReadLine() ?? "quit", @"\{(.+?)\}", m => Regex.Match(shown, @"(#\d+) [^\n]*" + Regex.Escape(m.Groups[1].Value)).Groups[1].Value);

@@ -30,7 +30,7 @@ public class StartTests
         string outside = Host.Run("show", "/map.html");
         Assert.StartsWith("[MessageBox] Error occured while retrieving server url.", outside);
         string missing = Host.Run("show", "/WebResources/map.html?data=missing.xml");
-        Assert.DoesNotContain("[MessageBox]", missing);
+        Assert.StartsWith("[MessageBox] Error occured while downloading the configuration web resource.\nError Message: The remote server returned an error: (404) Not Found.\n", missing);
         Assert.Matches(@"ComboBox EntityPicker SelectedIndex=-1\n *#\d+ Button", missing);
     }
 

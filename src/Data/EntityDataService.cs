@@ -16,11 +16,16 @@ namespace BingMapBrowser.Data
 
         ObservableCollection<MyEntity> Records = new ObservableCollection<MyEntity>();
 
+        // The clients of the latest QueryData call; replies to an earlier call are dropped.
+        List<MyOrganizationServiceClient> Clients = new List<MyOrganizationServiceClient>();
+
         public void QueryData(ObservableCollection<MyEntity> metadata)
         {
             this.TempMetadata = metadata;
-            // Results from the previous call are dropped before new queries are issued.
+            // Results and outstanding replies from the previous call are dropped before new
+            // queries are issued.
             this.Records.Clear();
+            this.Clients.Clear();
             foreach (var entity in metadata)
             {
                 this.QueryData(entity);
@@ -33,12 +38,14 @@ namespace BingMapBrowser.Data
             query.Query = GetFetchXml(entity);
             var svc = SilverlightUtility.GetSoapService() as MyOrganizationServiceClient;
             svc.EntityDisplayName = entity.EntityDisplayName;
+            this.Clients.Add(svc);
             svc.RetrieveMultipleCompleted+=new EventHandler<RetrieveMultipleCompletedEventArgs>(svc_RetrieveMultipleCompleted);
             svc.RetrieveMultipleAsync(query);
         }
 
         public void svc_RetrieveMultipleCompleted(object sender, RetrieveMultipleCompletedEventArgs e)
         {
+            if (!this.Clients.Contains(sender as MyOrganizationServiceClient)) return;
             try
             {
                 if (e.Error == null)

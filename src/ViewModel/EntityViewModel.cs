@@ -163,7 +163,7 @@ namespace BingMapBrowser.ViewModel
                 double d = R * c;
                 return d;
             }
-            catch (Exception exp) { MessageBox.Show("Exception occured while calculating distance between locations. Exception: " + exp.Message); return 0; }
+            catch (Exception exp) { MessageBox.Show("Exception occured while calculating distance between locations. Exception: " + exp.Message); return double.MaxValue; }
         }
 
         /// <summary>

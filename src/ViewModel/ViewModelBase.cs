@@ -22,7 +22,10 @@ namespace BingMapBrowser.ViewModel
             else
             {
                 Deployment.Current.Dispatcher.BeginInvoke(() =>
-                    this.PropertyChanged(this, new PropertyChangedEventArgs(prop)));
+                {
+                    if (this.PropertyChanged != null)
+                        this.PropertyChanged(this, new PropertyChangedEventArgs(prop));
+                });
             }
             }
         }
