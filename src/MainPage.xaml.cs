@@ -81,9 +81,9 @@ namespace BingMapBrowser
             MyEntity[] metadata = null;
             if (e.Error == null)
             {
-                using (StringReader sw = new StringReader(e.Result))
+                using (StringReader sr = new StringReader(e.Result))
                 {
-                    using (XmlReader reader = XmlReader.Create(sw))
+                    using (XmlReader reader = XmlReader.Create(sr))
                     {
                         metadata = GetMetadata(reader);
                         // GetMetadata sets defaultMapLocation and defaultMapZoomLevel as a side
