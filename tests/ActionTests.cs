@@ -58,10 +58,10 @@ public class ActionTests
     [Fact]
     public void Near_records_lists_the_records_within_the_distance_of_the_clicked_point_and_0_lists_all()
     {
-        string[] shows = Host.Run("click bingMap 400 300\ntype distance 1\nclick loadNearRecordsButton\nshow\ntype distance 0\nclick loadNearRecordsButton\nshow").Split("#0 MainPage");
+        string[] shows = Host.Run("click bingMap 400 300\ntype distance 1\nclick loadNearRecordsButton\nshow\ntype distance 0\nclick loadNearRecordsButton\nshow\ntype distance\nclick loadNearRecordsButton").Split("#0 MainPage");
         Assert.Equal(new[] { "Contoso Coffee", "Fabrikam" }, Grid(shows[1]));
         Assert.Equal(6, Grid(shows[2]).Length);
-        Assert.EndsWith("[MessageBox] Please enter the near distance as a number.\n", Host.Run("type distance\nclick loadNearRecordsButton"));
+        Assert.EndsWith("[MessageBox] Please enter the near distance as a number.\n", shows[2]);
     }
 
     [Fact]
